@@ -20,6 +20,53 @@ partial class Jendela : Form {
     [System.Runtime.InteropServices.DllImport("user32.dll")]
     static extern bool SetForegroundWindow(IntPtr h);
 
+    [STAThread]
+    static void Main(string[] args) {
+        string ukurAwal = null;
+        foreach (string a in args) {
+            // -Otomatis is what the Run key passes; any bare argument is the process to measure.
+            if (a.Equals("-Otomatis", StringComparison.OrdinalIgnoreCase)) MulaiTersembunyi = true;
+            else if (!a.StartsWith("-")) ukurAwal = a;
+        }
+        bool baru;
+        kunciSatu = new Mutex(true, "DewaruciMode.kunciSatu", out baru);
+        if (!baru) {
+            // Another instance runs: bring its window forward (SW_RESTORE = 9) and leave.
+            Process ini = Process.GetCurrentProcess();
+            foreach (Process p in Process.GetProcessesByName(ini.ProcessName)) {
+                if (p.Id != ini.Id && p.MainWindowHandle != IntPtr.Zero) {
+                    ShowWindow(p.MainWindowHandle, 9);
+                    SetForegroundWindow(p.MainWindowHandle);
+                }
+            }
+            return;
+        }
+        SetProcessDPIAware();
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+        Application.Run(new Jendela(ukurAwal));
+    }
+
+    // The borderless window moves when the title bar is dragged: WM_NCLBUTTONDOWN (0xA1) on HTCAPTION (2).
+    static void Tarik(Form f, MouseEventArgs e) {
+        if (e.Button != MouseButtons.Left) return;
+        ReleaseCapture();
+        SendMessage(f.Handle, 0xA1, (IntPtr)2, IntPtr.Zero);
+    }
+
+    static byte[] Sumber(string nama) {
+        using (System.IO.Stream s = typeof(Jendela).Assembly.GetManifestResourceStream(nama))
+        using (System.IO.MemoryStream m = new System.IO.MemoryStream()) { s.CopyTo(m); return m.ToArray(); }
+    }
+
+    // The stream stays open, as Image.FromStream requires.
+    static Image AmbilLogo() { return Image.FromStream(new System.IO.MemoryStream(Sumber("logo.png"))); }
+
+    // GetString keeps the BOM as a leading \uFEFF, which SiapkanData removes.
+    static string AmbilMesin() { return System.Text.Encoding.UTF8.GetString(Sumber("sigap-game.ps1")); }
+
+    static byte[] AmbilPresentMon() { return Sumber("PresentMon.exe"); }
+
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
     struct FILETIME { public uint Rendah, Tinggi; }
 

@@ -1,0 +1,67 @@
+// Menjalankan program seperti Main menjalankannya, di utasnya sendiri, dan membaca isinya lewat refleksi.
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+internal sealed class JendelaUji : System.IDisposable
+{
+    public static readonly System.Type Jenis = System.Type.GetType("Jendela, DewaruciMode", true);
+    const System.Reflection.BindingFlags Semua = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+    public static readonly string DirData = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "sigap");
+    public System.Windows.Forms.Form Form;
+    readonly System.Threading.Thread utas;
+
+    // Folder data dikosongkan dulu (kecuali yang disiapkan lewat siapkan), lalu Main berjalan dengan args.
+    public JendelaUji(System.Action siapkan, params string[] args)
+    {
+        if (System.IO.Directory.Exists(DirData)) System.IO.Directory.Delete(DirData, true);
+        System.IO.Directory.CreateDirectory(DirData);
+        if (siapkan != null) siapkan();
+        Jenis.GetField("MulaiTersembunyi", Semua).SetValue(null, false);
+        utas = new System.Threading.Thread(() => Jenis.GetMethod("Main", Semua).Invoke(null, new object[] { args }));
+        utas.SetApartmentState(System.Threading.ApartmentState.STA);
+        utas.IsBackground = true;
+        utas.Start();
+        System.DateTime batas = System.DateTime.Now.AddSeconds(60);
+        while (Form == null && System.DateTime.Now < batas)
+        {
+            System.Threading.Thread.Sleep(100);
+            foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                if (f.GetType() == Jenis && f.IsHandleCreated && f.Visible) Form = f;
+        }
+        if (Form == null) throw new System.TimeoutException("jendela tidak muncul");
+    }
+
+    public T Baca<T>(System.Func<T> baca) { return (T)Form.Invoke(baca); }
+
+    public object Medan(string nama) { return Baca(() => Jenis.GetField(nama, Semua).GetValue(Form)); }
+
+    public void AturMedan(string nama, object nilai) { Baca<object>(() => { Jenis.GetField(nama, Semua).SetValue(Form, nilai); return null; }); }
+
+    public object Panggil(string nama, params object[] args) { return Baca(() => Jenis.GetMethod(nama, Semua).Invoke(Form, args)); }
+
+    public string Teks(string nama) { return Baca(() => ((System.Windows.Forms.Control)Jenis.GetField(nama, Semua).GetValue(Form)).Text); }
+
+    // Semua baris yang sudah ditulis ke catatan, digabung.
+    public string Catatan() { return Baca(() => string.Join("\n", (System.Collections.Generic.List<string>)Jenis.GetField("catatan", Semua).GetValue(Form))); }
+
+    public bool Tunggu(System.Func<bool> syarat, int detik = 30)
+    {
+        System.DateTime batas = System.DateTime.Now.AddSeconds(detik);
+        while (System.DateTime.Now < batas)
+        {
+            if (Baca(syarat)) return true;
+            System.Threading.Thread.Sleep(200);
+        }
+        return false;
+    }
+
+    public void Dispose()
+    {
+        try { Form.Invoke(new System.Action(Form.Close)); } catch (System.Exception) { }
+        utas.Join(20000);
+        // Main memegang kunciSatu sampai proses selesai; uji berikutnya perlu kunci yang baru.
+        System.Threading.Mutex kunci = (System.Threading.Mutex)Jenis.GetField("kunciSatu", Semua).GetValue(null);
+        if (kunci != null) kunci.Dispose();
+        Jenis.GetField("kunciSatu", Semua).SetValue(null, null);
+    }
+}
