@@ -34,6 +34,7 @@ $dirData = $PSScriptRoot
 $berkasUndo = Join-Path $dirData 'undo.json'
 $berkasSesi = Join-Path $dirData 'sesi.json'
 $budaya = [Globalization.CultureInfo]::InvariantCulture
+$guidTinggi = '8c5e7fda-e8bf-4a96-9a85-a6e23a8c635c'
 
 # Daftar parkir: aplikasi latar yang boleh ditutup dan dibuka lagi. Perekam dan aplikasi siaran
 # (OBS, TikTok LIVE Studio, Medal, Streamlabs) tidak pernah masuk daftar ini.
@@ -149,8 +150,82 @@ function Periksa-Sisa {
     $hasil | ConvertTo-Json -Compress
 }
 
-function Jalankan-Optimasi { }
-function Jalankan-Pulihkan { }
+function Simpan-Json($isi, [string]$berkas) {
+    $isi | ConvertTo-Json -Depth 5 | Set-Content $berkas -Encoding UTF8
+}
+
+# Rencana daya ke High performance; dengan -BoostOtomatis aplikasi daftar parkir turun ke BelowNormal.
+# undo.json menyimpan keadaan sebelum optimasi pertama: dipasang lagi, ia hanya menambah proses baru.
+function Jalankan-Optimasi {
+    $undo = Baca-Json $berkasUndo
+    $rencana = Rencana-Aktif
+    if (-not $undo) {
+        $undo = [pscustomobject]@{ dibuat = (Get-Date).ToString('o'); rencana = $rencana; prioritas = @() }
+    }
+    if ($rencana -and $rencana.Guid -ne $guidTinggi) {
+        powercfg.exe /setactive SCHEME_MIN | Out-Null
+        "rencana daya: $($rencana.Nama) -> High performance"
+    }
+    $catatan = @($undo.prioritas | Where-Object { $_ })
+    if ($BoostOtomatis) {
+        foreach ($p in Ambil-ProsesParkir) {
+            if ($catatan | Where-Object { $_.pid -eq $p.Id -and $_.nama -eq $p.ProcessName }) { continue }
+            try {
+                $sebelum = [string]$p.PriorityClass
+                if ($sebelum -eq 'BelowNormal') { continue }
+                $p.PriorityClass = 'BelowNormal'
+                $catatan += [pscustomobject]@{ pid = $p.Id; nama = $p.ProcessName; prioritas = $sebelum }
+                "prioritas turun: $($p.ProcessName).exe (pid $($p.Id)) $sebelum -> BelowNormal"
+            } catch { "prioritas tidak bisa diubah: $($p.ProcessName).exe (pid $($p.Id))" }
+        }
+    }
+    $undo.prioritas = $catatan
+    Simpan-Json $undo $berkasUndo
+    "optimasi aktif. catatan undo ada di $berkasUndo"
+}
+
+# Mengembalikan semua yang dicatat undo.json, lalu menghapusnya.
+function Pulihkan-Optimasi {
+    $undo = Baca-Json $berkasUndo
+    if (-not $undo) { return }
+    $kini = Rencana-Aktif
+    if ($undo.rencana -and (-not $kini -or $kini.Guid -ne $undo.rencana.Guid)) {
+        powercfg.exe /setactive $undo.rencana.Guid | Out-Null
+        "rencana daya: $(if ($kini) { $kini.Nama }) -> $($undo.rencana.Nama)"
+    }
+    foreach ($c in @($undo.prioritas | Where-Object { $_ })) {
+        # Proses yang sudah berhenti, atau pid yang kini dipakai proses lain, dilewati.
+        $p = Get-Process -Id $c.pid -ErrorAction SilentlyContinue
+        if (-not $p -or $p.ProcessName -ne $c.nama) { continue }
+        try {
+            $p.PriorityClass = $c.prioritas
+            "prioritas kembali: $($c.nama).exe (pid $($c.pid)) -> $($c.prioritas)"
+        } catch { "prioritas tidak bisa dikembalikan: $($c.nama).exe (pid $($c.pid))" }
+    }
+    Remove-Item $berkasUndo -ErrorAction SilentlyContinue
+}
+
+# Langkah akhir sesi game: buka lagi aplikasi yang ditutup, lepas optimasi bila sesi yang
+# memasangnya, lalu hapus sesi.json.
+function Akhiri-Sesi($sesi) {
+    foreach ($jalur in @($sesi.buka | Where-Object { $_ })) {
+        try {
+            Start-Process -FilePath $jalur -WorkingDirectory (Split-Path $jalur) | Out-Null
+            "dibuka lagi: $(Split-Path $jalur -Leaf)"
+        } catch { "gagal membuka lagi: $jalur" }
+    }
+    if ($sesi.optimasi_sesi) { Pulihkan-Optimasi }
+    Remove-Item $berkasSesi -ErrorAction SilentlyContinue
+}
+
+function Jalankan-Pulihkan {
+    if (-not (Test-Path $berkasUndo) -and -not (Test-Path $berkasSesi)) { 'tidak ada yang perlu dipulihkan.'; return }
+    $sesi = Baca-Json $berkasSesi
+    if ($sesi) { 'sesi game tertinggal: memulihkan ' + (Split-Path ([string]$sesi.game) -Leaf); Akhiri-Sesi $sesi }
+    Remove-Item $berkasSesi -ErrorAction SilentlyContinue
+    Pulihkan-Optimasi
+    'semua perubahan sudah dipulihkan.'
+}
 function Lepas-Ram { }
 function Lepas-Vram { }
 function Periksa-Aman { }

@@ -15,6 +15,9 @@ internal sealed class JendelaUji : System.IDisposable
     {
         if (System.IO.Directory.Exists(DirData)) System.IO.Directory.Delete(DirData, true);
         System.IO.Directory.CreateDirectory(DirData);
+        // Rencana daya tiruan kembali ke Balanced dan Run key kosong.
+        System.IO.File.Delete(System.IO.Path.Combine(System.Environment.GetEnvironmentVariable("HOME"), ".powercfg-aktif"));
+        if (NilaiRun() != null) using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(KunciRun, true)) k.DeleteValue("DewaruciMode");
         if (siapkan != null) siapkan();
         Jenis.GetField("MulaiTersembunyi", Semua).SetValue(null, false);
         utas = new System.Threading.Thread(() => Jenis.GetMethod("Main", Semua).Invoke(null, new object[] { args }));
@@ -29,6 +32,19 @@ internal sealed class JendelaUji : System.IDisposable
                 if (f.GetType() == Jenis && f.IsHandleCreated && f.Visible) Form = f;
         }
         if (Form == null) throw new System.TimeoutException("jendela tidak muncul");
+    }
+
+    const string KunciRun = "Software\\Microsoft\\Windows\\CurrentVersion\\Run";
+
+    public static object NilaiRun()
+    {
+        using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(KunciRun)) return k.GetValue("DewaruciMode");
+    }
+
+    public static string RencanaDaya()
+    {
+        System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("powercfg.exe", "/getactivescheme") { UseShellExecute = false, RedirectStandardOutput = true };
+        using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(info)) return p.StandardOutput.ReadToEnd();
     }
 
     public T Baca<T>(System.Func<T> baca) { return (T)Form.Invoke(baca); }

@@ -3,7 +3,6 @@
 internal sealed class Mesin : System.IDisposable
 {
     public readonly string Folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mesin-" + System.Guid.NewGuid().ToString("N"));
-    readonly System.Collections.Generic.List<System.Diagnostics.Process> tiruan = new System.Collections.Generic.List<System.Diagnostics.Process>();
 
     public Mesin()
     {
@@ -33,24 +32,52 @@ internal sealed class Mesin : System.IDisposable
         }
     }
 
-    // Salinan sleep dengan nama lain: proses yang berjalan di bawah nama itu.
-    public System.Diagnostics.Process Tiruan(string nama, int detik = 120)
+    // Program kecil yang diam sampai dihentikan, disalin dengan nama lain: proses yang berjalan di
+    // bawah nama itu, dan yang bisa dibuka lagi tanpa argumen.
+    static readonly string diam = Diam();
+
+    static string Diam()
+    {
+        string exe = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "diam-" + System.Guid.NewGuid().ToString("N"));
+        System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("gcc", "-x c -o \"" + exe + "\" -");
+        info.UseShellExecute = false;
+        info.RedirectStandardInput = true;
+        using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(info))
+        {
+            p.StandardInput.Write("#include <unistd.h>\nint main(void) { for (;;) pause(); }\n");
+            p.StandardInput.Close();
+            p.WaitForExit();
+        }
+        return exe;
+    }
+
+    public string Salinan(string nama)
     {
         string exe = Berkas(nama);
         if (!System.IO.File.Exists(exe))
         {
-            System.IO.File.Copy("/bin/sleep", exe);
+            System.IO.File.Copy(diam, exe);
             System.Diagnostics.Process.Start("chmod", "+x \"" + exe + "\"").WaitForExit();
         }
-        System.Diagnostics.Process p = System.Diagnostics.Process.Start(exe, detik.ToString());
-        tiruan.Add(p);
+        return exe;
+    }
+
+    public System.Diagnostics.Process Tiruan(string nama)
+    {
+        System.Diagnostics.Process p = System.Diagnostics.Process.Start(Salinan(nama));
         System.Threading.Thread.Sleep(100);
         return p;
     }
 
+    public static void Hentikan(string nama)
+    {
+        foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcessesByName(nama)) { try { p.Kill(); } catch (System.Exception) { } }
+    }
+
     public void Dispose()
     {
-        foreach (System.Diagnostics.Process p in tiruan) { try { p.Kill(); } catch (System.Exception) { } }
+        // Juga yang dibuka lagi oleh mesin: semua proses dengan nama salinan di folder ini.
+        foreach (string exe in System.IO.Directory.GetFiles(Folder)) Hentikan(System.IO.Path.GetFileName(exe));
         System.IO.Directory.Delete(Folder, true);
     }
 }
