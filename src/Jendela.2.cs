@@ -633,7 +633,8 @@ internal partial class Jendela : Form
                 fpsProc = null;
                 btnUkur.Enabled = true;
                 btnBerhenti.Enabled = false;
-                TampilkanRiwayat(1);
+                // After Berhenti the result is already shown; another toggle would hide it.
+                if (!panelRiwayat.Visible) TampilkanRiwayat(1);
             }));
         };
         p.Start();

@@ -160,7 +160,7 @@ function Jalankan-Optimasi {
     $undo = Baca-Json $berkasUndo
     $rencana = Rencana-Aktif
     if (-not $undo) {
-        $undo = [pscustomobject]@{ dibuat = (Get-Date).ToString('o'); rencana = $rencana; prioritas = @() }
+        $undo = [pscustomobject]@{ dibuat = (Get-Date).ToString('s', $budaya); rencana = $rencana; prioritas = @() }
     }
     if ($rencana -and $rencana.Guid -ne $guidTinggi) {
         powercfg.exe /setactive SCHEME_MIN | Out-Null
@@ -226,14 +226,284 @@ function Jalankan-Pulihkan {
     Pulihkan-Optimasi
     'semua perubahan sudah dipulihkan.'
 }
-function Lepas-Ram { }
-function Lepas-Vram { }
-function Periksa-Aman { }
-function Ukur-FpsLive { }
-function Simpan-Live { }
-function Simpan-Csv { }
-function Tampilkan-Riwayat { }
-function Bandingkan-Fps { }
+function Siapkan-Win32 {
+    if ('SigapWin32' -as [type]) { return }
+    Add-Type -TypeDefinition @"
+using System;
+using System.Runtime.InteropServices;
+public static class SigapWin32 {
+    [DllImport("psapi.dll")] public static extern bool EmptyWorkingSet(IntPtr proses);
+    [DllImport("ntdll.dll")] public static extern int RtlAdjustPrivilege(int hak, bool nyalakan, bool utas, out bool sebelumnya);
+    [DllImport("ntdll.dll")] public static extern int NtSetSystemInformation(int kelas, ref int isi, int panjang);
+}
+"@
+}
+
+# Working set setiap proses yang bisa dibuka dikosongkan, kecuali yang dilindungi, mesin ini dan
+# program; dengan -PurgeStandby standby list ikut dibersihkan.
+function Lepas-Ram {
+    Siapkan-Win32
+    $lindungi = Nama-Polos $Lindungi
+    $jumlah = 0
+    $turun = 0.0
+    foreach ($p in Get-Process) {
+        if ($p.Id -eq $PID -or $p.Id -le 4 -or $p.ProcessName -eq $lindungi -or $p.ProcessName -eq 'DewaruciMode') { continue }
+        try {
+            $sebelum = $p.WorkingSet64
+            if ([SigapWin32]::EmptyWorkingSet($p.Handle)) {
+                $jumlah++
+                $p.Refresh()
+                $turun += [math]::Max(0, $sebelum - $p.WorkingSet64)
+            }
+        } catch { }
+    }
+    "RAM dilepas (ambang $Ambang%): $jumlah proses, working set turun $([math]::Round($turun / 1MB)) MB"
+    if ($PurgeStandby) {
+        $sebelumnya = $false
+        # 13 = SeProfileSingleProcessPrivilege; kelas 80 = SystemMemoryListInformation, perintah 4 = purge standby.
+        [void][SigapWin32]::RtlAdjustPrivilege(13, $true, $false, [ref]$sebelumnya)
+        $perintah = 4
+        $status = [SigapWin32]::NtSetSystemInformation(80, [ref]$perintah, 4)
+        if ($status -eq 0) { 'standby list dibersihkan.' }
+        else { 'standby list tidak bisa dibersihkan (status 0x' + $status.ToString('X8') + ').' }
+    }
+}
+
+# Aplikasi daftar parkir yang memegang VRAM, per nama, terbesar dulu. Dengan -Tutup ditutup satu
+# grup demi satu grup sampai pemakaian di bawah ambang; tanpa -Tutup hanya dilaporkan.
+function Lepas-Vram {
+    $gpu = Baca-Gpu
+    $vram = Baca-VramProses
+    $grup = @{}
+    foreach ($p in Ambil-ProsesParkir) {
+        if (-not $vram.ContainsKey($p.Id) -or $vram[$p.Id] -le 0) { continue }
+        if (-not $grup.ContainsKey($p.ProcessName)) { $grup[$p.ProcessName] = [pscustomobject]@{ Nama = $p.ProcessName; Bita = 0.0; Proses = @() } }
+        $grup[$p.ProcessName].Bita += $vram[$p.Id]
+        $grup[$p.ProcessName].Proses += $p
+    }
+    $urut = @($grup.Values | Sort-Object Bita -Descending)
+    $persen = $VramPersen
+    $teksPersen = $persen.ToString('0', $budaya)
+    if ($urut.Count -eq 0) { "VRAM $teksPersen% (ambang $Ambang%): tidak ada aplikasi latar yang memegang VRAM."; return }
+    foreach ($g in $urut) {
+        $baris = "$($g.Nama).exe ×$($g.Proses.Count) · $([math]::Round($g.Bita / 1MB)) MB VRAM"
+        if (-not $Tutup) { "memegang VRAM: $baris"; continue }
+        if ($persen -lt $Ambang) { break }
+        $g.Proses | Stop-Process -Force -ErrorAction SilentlyContinue
+        if ($gpu -and $gpu.TotalMb -gt 0) { $persen -= $g.Bita / 1MB / $gpu.TotalMb * 100 }
+        "ditutup: $baris"
+    }
+    if ($Tutup) { "VRAM kini sekitar $($persen.ToString('0', $budaya))% (ambang $Ambang%)." }
+}
+# Game dengan anti-cheat kernel (nama proses tanpa .exe): prosesnya tidak disentuh pengukur.
+$gameAntiCheat = @('VALORANT-Win64-Shipping', 'FortniteClient-Win64-Shipping', 'r5apex', 'TslGame', 'RainbowSix', 'RainbowSix_BE', 'EscapeFromTarkov', 'destiny2', 'League of Legends', 'cod', 'GenshinImpact', 'eldenring', 'DeadByDaylight-Win64-Shipping')
+$saranAman = 'Jalankan lewat "Jalankan Game": aplikasi latar tetap ditutup dan optimasi tetap berlaku tanpa menyentuh proses game.'
+
+function Ber-AntiCheat([string]$nama) {
+    if ($gameAntiCheat -contains $nama) { return $true }
+    foreach ($p in @(Get-Process -Name $nama -ErrorAction SilentlyContinue)) {
+        $folder = $null
+        try { $folder = Split-Path $p.Path } catch { }
+        if ($folder -and ((Test-Path (Join-Path $folder 'EasyAntiCheat')) -or (Test-Path (Join-Path $folder 'BattlEye')))) { return $true }
+    }
+    return $false
+}
+
+function Periksa-Aman {
+    if (Ber-AntiCheat (Nama-Polos $CekAman)) { 'aman=ya'; "saran=$saranAman" } else { 'aman=tidak' }
+}
+
+# Pemeriksaan sebelum mengukur: anti-cheat atau proses tidak berjalan menghentikan pengukuran.
+function Boleh-Diukur([string]$nama) {
+    if (Ber-AntiCheat $nama) { "Mode aman: $nama.exe memakai anti-cheat kernel, jadi FPS tidak diukur. $saranAman"; return }
+    if (-not (Get-Process -Name $nama -ErrorAction SilentlyContinue)) { "$nama.exe tidak sedang berjalan. jalankan dulu, lalu ukur lagi."; return }
+    return $true
+}
+
+# Persentil peringkat terdekat dari daftar yang sudah terurut.
+function Persentil([double[]]$urut, [double]$p) {
+    $i = [int][math]::Ceiling($p / 100 * $urut.Count) - 1
+    return $urut[[math]::Max(0, [math]::Min($urut.Count - 1, $i))]
+}
+
+# Statistik dari waktu bingkai (ms): fps = 1000 / rata-rata; 1% low = 1000 / persentil 99 (mulai
+# 100 bingkai), 0,1% low = 1000 / persentil 99,9 (mulai 1000 bingkai), selain itu '-'.
+function Hitung-Statistik([double[]]$waktu) {
+    $urut = [double[]]$waktu.Clone()
+    [Array]::Sort($urut)
+    $jumlah = 0.0
+    foreach ($w in $urut) { $jumlah += $w }
+    $rata = $jumlah / $urut.Count
+    $low1 = '-'
+    $low01 = '-'
+    if ($urut.Count -ge 100) { $low1 = (1000 / (Persentil $urut 99)).ToString('0.0', $budaya) }
+    if ($urut.Count -ge 1000) { $low01 = (1000 / (Persentil $urut 99.9)).ToString('0.0', $budaya) }
+    return [pscustomobject]@{ Fps = 1000 / $rata; Ms = $rata; Low1 = $low1; Low01 = $low01; Jumlah = $urut.Count; Detik = $jumlah / 1000 }
+}
+
+# Satu baris FPS: fps dan ms dari $kini, low dan jumlah sampel dari $semua.
+function Baris-Fps($kini, $semua, [string]$sisa) {
+    return '{0} fps | 1% low {1} | 0,1% low {2} | {3} ms | {4} sampel | {5}' -f $kini.Fps.ToString('0.0', $budaya), $semua.Low1, $semua.Low01, $kini.Ms.ToString('0.00', $budaya), $semua.Jumlah, $sisa
+}
+
+# Menjalankan PresentMon untuk nama, mengisi $semua dengan waktu bingkai (dan live.csv lewat
+# $penulis), dan mencetak satu baris setiap detik.
+function Tangkap-Bingkai([string]$nama, [string[]]$tambahan, [string]$label, $semua, $penulis) {
+    $pm = Join-Path (Join-Path $PSScriptRoot 'tools') 'PresentMon.exe'
+    $detik = New-Object 'System.Collections.Generic.List[double]'
+    $jam = [Diagnostics.Stopwatch]::StartNew()
+    $kolom = -1
+    $ke = 1
+    & $pm -process_name "$nama.exe" -output_stdout @tambahan 2>$null | ForEach-Object {
+        $sel = ([string]$_).Split(',')
+        if ($kolom -lt 0) {
+            for ($i = 0; $i -lt $sel.Count; $i++) { if ($sel[$i].Trim() -ieq 'msBetweenPresents') { $kolom = $i } }
+            return
+        }
+        $ms = 0.0
+        if ($kolom -lt $sel.Count -and [double]::TryParse($sel[$kolom], [Globalization.NumberStyles]::Float, $budaya, [ref]$ms) -and $ms -gt 0) {
+            $semua.Add($ms)
+            $detik.Add($ms)
+            if ($penulis) { $penulis.WriteLine("$nama.exe," + $ms.ToString($budaya)) }
+        }
+        if ($jam.ElapsedMilliseconds -ge 1000 * $ke -and $detik.Count -gt 0) {
+            Baris-Fps (Hitung-Statistik $detik.ToArray()) (Hitung-Statistik $semua.ToArray()) "$nama.exe · $label$ke s"
+            $detik.Clear()
+            $ke++
+        }
+    }
+}
+
+function Berkas-Live { Join-Path $dirData 'live.csv' }
+
+# Waktu bingkai live.csv dan nama prosesnya; berkas tetap boleh ditulis pengukur yang berjalan.
+function Baca-Live {
+    $hasil = [pscustomobject]@{ Nama = ''; Waktu = (New-Object 'System.Collections.Generic.List[double]') }
+    if (-not (Test-Path (Berkas-Live))) { return $hasil }
+    $aliran = [IO.File]::Open((Berkas-Live), 'Open', 'Read', 'ReadWrite')
+    $pembaca = New-Object IO.StreamReader($aliran)
+    [void]$pembaca.ReadLine()
+    while ($null -ne ($baris = $pembaca.ReadLine())) {
+        $sel = $baris.Split(',')
+        $ms = 0.0
+        if ($sel.Count -ge 2 -and [double]::TryParse($sel[1], [Globalization.NumberStyles]::Float, $budaya, [ref]$ms)) {
+            $hasil.Nama = $sel[0]
+            $hasil.Waktu.Add($ms)
+        }
+    }
+    $pembaca.Close()
+    return $hasil
+}
+
+function Tambah-Riwayat([string]$baris) {
+    Add-Content (Join-Path $dirData 'riwayat.txt') $baris -Encoding UTF8
+}
+
+# Ringkasan tangkapan live ke riwayat.txt, sekali saja: siapa pun yang lebih dulu membuat
+# live.selesai yang menulisnya.
+function Ringkas-Live {
+    $live = Baca-Live
+    if ($live.Waktu.Count -eq 0) { return }
+    try { [IO.File]::Open((Join-Path $dirData 'live.selesai'), 'CreateNew').Close() } catch { return }
+    $stat = Hitung-Statistik $live.Waktu.ToArray()
+    $baris = '{0} | {1} | {2}' -f (Get-Date -Format 'yyyy-MM-dd HH:mm'), $live.Nama, (Baris-Fps $stat $stat ("{0:0} s" -f $stat.Detik))
+    Tambah-Riwayat $baris
+    $baris
+}
+
+function Ukur-FpsLive {
+    $nama = Nama-Polos $FpsProses
+    $boleh = Boleh-Diukur $nama
+    if ($boleh -ne $true) { $boleh; return }
+    Remove-Item (Join-Path $dirData 'live.selesai') -ErrorAction SilentlyContinue
+    $penulis = New-Object IO.StreamWriter([IO.File]::Open((Berkas-Live), 'Create', 'Write', 'ReadWrite'))
+    $penulis.AutoFlush = $true
+    $penulis.WriteLine('Application,msBetweenPresents')
+    $semua = New-Object 'System.Collections.Generic.List[double]'
+    Tangkap-Bingkai $nama @('-stop_existing_session', '-terminate_on_proc_exit') '' $semua $penulis
+    $penulis.Close()
+    Ringkas-Live
+}
+
+function Simpan-Live { Ringkas-Live }
+
+function Simpan-Csv {
+    $live = Baca-Live
+    if ($live.Waktu.Count -eq 0) { 'tidak ada tangkapan live untuk disimpan.'; return }
+    $folder = Join-Path $dirData 'rekaman'
+    New-Item -ItemType Directory -Force $folder | Out-Null
+    $tujuan = Join-Path $folder ('{0}-{1}.csv' -f (Nama-Polos $live.Nama), (Get-Date -Format 'yyyyMMdd-HHmmss'))
+    Copy-Item (Berkas-Live) $tujuan
+    "simpan=$tujuan"
+}
+
+function Tampilkan-Riwayat {
+    $berkas = Join-Path $dirData 'riwayat.txt'
+    if (-not (Test-Path $berkas)) { 'belum ada riwayat pengukuran.'; return }
+    Get-Content $berkas -Tail $Riwayat -Encoding UTF8
+}
+
+function Median([double[]]$nilai) {
+    $urut = [double[]]$nilai.Clone()
+    [Array]::Sort($urut)
+    $tengah = [int][math]::Floor($urut.Count / 2)
+    if ($urut.Count % 2) { return $urut[$tengah] }
+    return ($urut[$tengah - 1] + $urut[$tengah]) / 2
+}
+
+function Rata([double[]]$nilai) {
+    $jumlah = 0.0
+    foreach ($n in $nilai) { $jumlah += $n }
+    return $jumlah / $nilai.Count
+}
+
+# Baris ringkas perbandingan; derau = rentang (maks - min) putaran "sebelum". Selisih yang tidak
+# melewati derau tidak dianggap hasil.
+function Baris-Ringkas([string]$jenis, [double[]]$sebelum, [double[]]$sesudah) {
+    if ($sebelum.Count -eq 0 -or $sesudah.Count -eq 0) { return "${jenis}: sebelum - fps (median -) -> sesudah - fps (median -) | delta - fps | derau - | tidak cukup data" }
+    $a = Rata $sebelum
+    $c = Rata $sesudah
+    $delta = $c - $a
+    $derau = ($sebelum | Measure-Object -Maximum).Maximum - ($sebelum | Measure-Object -Minimum).Minimum
+    if ([math]::Abs($delta) -le $derau) { $vonis = 'selisih masih di dalam derau: tidak ada beda yang nyata' }
+    elseif ($delta -gt 0) { $vonis = 'lebih cepat: optimasi menambah FPS' }
+    else { $vonis = 'lebih lambat: optimasi mengurangi FPS' }
+    $f = { param($n) ([double]$n).ToString('0.0', $budaya) }
+    return "${jenis}: sebelum $(& $f $a) fps (median $(& $f (Median $sebelum))) -> sesudah $(& $f $c) fps (median $(& $f (Median $sesudah))) | delta $(& $f $delta) fps | derau $(& $f $derau) | $vonis"
+}
+
+function Bandingkan-Fps {
+    $nama = Nama-Polos $Bandingkan
+    $boleh = Boleh-Diukur $nama
+    if ($boleh -ne $true) { $boleh; return }
+    $undoAwal = $null
+    if (Test-Path $berkasUndo) { $undoAwal = Get-Content $berkasUndo -Raw -Encoding UTF8 }
+    # Optimasi pengukuran sama dengan tombol Optimalkan.
+    $BoostOtomatis = $true
+    $hasil = @{ sebelum = @(); sesudah = @(); low_sebelum = @(); low_sesudah = @() }
+    for ($i = 1; $i -le $BandingkanUlang; $i++) {
+        foreach ($tahap in 'sebelum', 'sesudah') {
+            if ($tahap -eq 'sebelum') { Pulihkan-Optimasi | Out-Null } else { Jalankan-Optimasi | Out-Null }
+            $semua = New-Object 'System.Collections.Generic.List[double]'
+            Tangkap-Bingkai $nama @('-timed', "$BandingkanDetik", '-terminate_after_timed') "$tahap $i/$BandingkanUlang · " $semua $null
+            if ($semua.Count -eq 0) { continue }
+            $stat = Hitung-Statistik $semua.ToArray()
+            $hasil[$tahap] += $stat.Fps
+            if ($stat.Low1 -ne '-') { $hasil["low_$tahap"] += [double]$stat.Low1 }
+        }
+    }
+    # Optimasi kembali seperti sebelum perbandingan, dengan catatan undo yang lama.
+    Pulihkan-Optimasi | Out-Null
+    if ($undoAwal) {
+        Set-Content $berkasUndo $undoAwal -Encoding UTF8
+        Jalankan-Optimasi | Out-Null
+    }
+    $ringkas = Baris-Ringkas 'ringkas' $hasil.sebelum $hasil.sesudah
+    $ringkas
+    Baris-Ringkas 'ringkas_low1' $hasil.low_sebelum $hasil.low_sesudah
+    Tambah-Riwayat ('{0} | {1}.exe | {2}' -f (Get-Date -Format 'yyyy-MM-dd HH:mm'), $nama, $ringkas)
+}
+
 function Tampilkan-DaftarParkir { }
 function Jalankan-Game { }
 

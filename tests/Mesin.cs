@@ -9,6 +9,8 @@ internal sealed class Mesin : System.IDisposable
         System.IO.Directory.CreateDirectory(Folder);
         string teks = (string)JendelaUji.Jenis.GetMethod("AmbilMesin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
         System.IO.File.WriteAllText(Berkas("sigap-game.ps1"), teks.TrimStart('\uFEFF'), new System.Text.UTF8Encoding(true));
+        System.IO.Directory.CreateDirectory(Berkas("tools"));
+        System.IO.File.WriteAllBytes(System.IO.Path.Combine(Berkas("tools"), "PresentMon.exe"), (byte[])JendelaUji.Jenis.GetMethod("AmbilPresentMon", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null));
     }
 
     public string Berkas(string nama) { return System.IO.Path.Combine(Folder, nama); }
@@ -16,7 +18,18 @@ internal sealed class Mesin : System.IDisposable
     // gpuIni: isi berkas deskripsi GPU untuk tiruan CIM; null memakai stubs/gpu.ini.
     public string Jalankan(string argumen, string gpuIni = null)
     {
-        System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("powershell.exe", "-NoProfile -ExecutionPolicy Bypass -File \"" + Berkas("sigap-game.ps1") + "\" " + argumen);
+        return Mulai("-File \"" + Berkas("sigap-game.ps1") + "\" " + argumen, gpuIni);
+    }
+
+    // Memanggil fungsi mesin sendiri: skrip dimuat tanpa saklar, lalu perintah dijalankan.
+    public string Panggil(string perintah)
+    {
+        return Mulai("-Command \". '" + Berkas("sigap-game.ps1") + "'; " + perintah.Replace("\"", "\\\"") + "\"", null);
+    }
+
+    string Mulai(string argumen, string gpuIni)
+    {
+        System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("powershell.exe", "-NoProfile -ExecutionPolicy Bypass " + argumen);
         info.UseShellExecute = false;
         info.RedirectStandardOutput = true;
         if (gpuIni != null)
