@@ -504,8 +504,44 @@ function Bandingkan-Fps {
     Tambah-Riwayat ('{0} | {1}.exe | {2}' -f (Get-Date -Format 'yyyy-MM-dd HH:mm'), $nama, $ringkas)
 }
 
-function Tampilkan-DaftarParkir { }
-function Jalankan-Game { }
+# Yang akan ditutup sebelum game: jumlah proses, lalu satu grup per nama, terbesar dulu.
+function Tampilkan-DaftarParkir {
+    $proses = Ambil-ProsesParkir
+    "jumlah=$($proses.Count)"
+    $grup = foreach ($g in $proses | Group-Object ProcessName) {
+        [pscustomobject]@{ Nama = $g.Name; Jumlah = $g.Count; Bita = ($g.Group | Measure-Object WorkingSet64 -Sum).Sum }
+    }
+    foreach ($g in $grup | Sort-Object Bita -Descending) { "grup=$($g.Nama).exe|$($g.Jumlah)|$([math]::Round($g.Bita / 1MB))" }
+}
+
+# Sesi game: tutup aplikasi latar, pasang optimasi, jalankan game dan tunggu, lalu pulihkan.
+function Jalankan-Game {
+    if (-not (Test-Path $Game)) { "game tidak ditemukan: $Game"; return }
+    $buka = @()
+    if (-not $TanpaTutup) {
+        foreach ($g in Ambil-ProsesParkir | Group-Object ProcessName) {
+            foreach ($p in $g.Group) {
+                $jalur = $null
+                try { $jalur = $p.Path } catch { }
+                if ($jalur -and $buka -notcontains $jalur) { $buka += $jalur }
+            }
+            $g.Group | Stop-Process -Force -ErrorAction SilentlyContinue
+            "ditutup: $($g.Name).exe ×$($g.Count)"
+        }
+    }
+    $optimasiSesi = -not (Test-Path $berkasUndo)
+    if ($optimasiSesi) { Jalankan-Optimasi } else { 'optimasi sudah aktif dan dibiarkan.' }
+    # sesi.json ditulis sebelum game mulai, agar aplikasi yang ditutup tetap tercatat bila mesin terhenti.
+    $sesi = [pscustomobject]@{ game = $Game; pid = $null; mulai = (Get-Date).ToString('s', $budaya); buka = $buka; optimasi_sesi = $optimasiSesi }
+    Simpan-Json $sesi $berkasSesi
+    $proses = Start-Process -FilePath $Game -WorkingDirectory (Split-Path $Game) -PassThru
+    $sesi.pid = $proses.Id
+    Simpan-Json $sesi $berkasSesi
+    "game berjalan: $(Split-Path $Game -Leaf) (pid $($proses.Id)). menunggu sampai selesai..."
+    $proses.WaitForExit()
+    'game selesai.'
+    Akhiri-Sesi $sesi
+}
 
 # Satu fungsi untuk satu saklar.
 if ($CekLisensi) { Periksa-Lisensi }

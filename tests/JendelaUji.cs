@@ -71,6 +71,55 @@ internal sealed class JendelaUji : System.IDisposable
         return false;
     }
 
+    // Menunggu dialog (bukan jendela utama) muncul, mengisinya bila perlu, lalu menekan tombolnya;
+    // mengembalikan teks dialog.
+    public static System.Threading.Tasks.Task<string> Jawab(string tombol, System.Action<System.Windows.Forms.Form> isi = null)
+    {
+        return System.Threading.Tasks.Task.Run(() =>
+        {
+            System.DateTime batas = System.DateTime.Now.AddSeconds(60);
+            while (System.DateTime.Now < batas)
+            {
+                System.Threading.Thread.Sleep(300);
+                foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+                {
+                    if (f.GetType() == Jenis || !f.IsHandleCreated || !f.Visible) continue;
+                    System.Windows.Forms.Button b = Tombol(f, tombol);
+                    if (b == null) continue;
+                    return (string)f.Invoke(new System.Func<string>(() =>
+                    {
+                        if (isi != null) isi(f);
+                        string teks = Teks(f);
+                        b.PerformClick();
+                        return teks;
+                    }));
+                }
+            }
+            throw new System.TimeoutException("dialog tidak muncul");
+        });
+    }
+
+    static System.Windows.Forms.Button Tombol(System.Windows.Forms.Control c, string teks)
+    {
+        foreach (System.Windows.Forms.Control anak in c.Controls)
+        {
+            if (anak is System.Windows.Forms.Button && anak.Text.Replace("&", "") == teks) return (System.Windows.Forms.Button)anak;
+            System.Windows.Forms.Button b = Tombol(anak, teks);
+            if (b != null) return b;
+        }
+        return null;
+    }
+
+    static string Teks(System.Windows.Forms.Control c)
+    {
+        string hasil = c.Text;
+        // Kotak pesan Mono menggambar pesannya sendiri dari medan teks, bukan dari kontrol.
+        foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly))
+            if (f.FieldType == typeof(string)) hasil += "\n" + f.GetValue(c);
+        foreach (System.Windows.Forms.Control anak in c.Controls) hasil += "\n" + Teks(anak);
+        return hasil;
+    }
+
     public void Dispose()
     {
         try { Form.Invoke(new System.Action(Form.Close)); } catch (System.Exception) { }

@@ -46,7 +46,8 @@ internal sealed class Mesin : System.IDisposable
     }
 
     // Program kecil yang diam sampai dihentikan, disalin dengan nama lain: proses yang berjalan di
-    // bawah nama itu, dan yang bisa dibuka lagi tanpa argumen.
+    // bawah nama itu, dan yang bisa dibuka lagi tanpa argumen. Seperti aplikasi jendela, ia tidak
+    // memegang keluaran mesin yang membukanya.
     static readonly string diam = Diam();
 
     static string Diam()
@@ -57,7 +58,7 @@ internal sealed class Mesin : System.IDisposable
         info.RedirectStandardInput = true;
         using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(info))
         {
-            p.StandardInput.Write("#include <unistd.h>\nint main(void) { for (;;) pause(); }\n");
+            p.StandardInput.Write("#include <unistd.h>\nint main(void) { close(1); close(2); for (;;) pause(); }\n");
             p.StandardInput.Close();
             p.WaitForExit();
         }
