@@ -23,12 +23,6 @@ internal class Tombol : System.Windows.Forms.Button
         Invalidate();
     }
 
-    protected override void OnEnabledChanged(System.EventArgs e)
-    {
-        base.OnEnabledChanged(e);
-        Invalidate();
-    }
-
     protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
     {
         System.Drawing.Graphics g = e.Graphics;

@@ -401,7 +401,7 @@ function Tambah-Riwayat([string]$baris) {
 
 # Ringkasan tangkapan live ke riwayat.txt, sekali saja: siapa pun yang lebih dulu membuat
 # live.selesai yang menulisnya.
-function Ringkas-Live {
+function Simpan-Live {
     $live = Baca-Live
     if ($live.Waktu.Count -eq 0) { return }
     try { [IO.File]::Open((Join-Path $dirData 'live.selesai'), 'CreateNew').Close() } catch { return }
@@ -422,10 +422,8 @@ function Ukur-FpsLive {
     $semua = New-Object 'System.Collections.Generic.List[double]'
     Tangkap-Bingkai $nama @('-stop_existing_session', '-terminate_on_proc_exit') '' $semua $penulis
     $penulis.Close()
-    Ringkas-Live
+    Simpan-Live
 }
-
-function Simpan-Live { Ringkas-Live }
 
 function Simpan-Csv {
     $live = Baca-Live
