@@ -9,7 +9,8 @@ public class UjiLepas
         {
             j.Panggil("CekLepasRam", 95);
             Xunit.Assert.True(j.Tunggu(() => j.Catatan().Contains("RAM dilepas (ambang")));
-            Xunit.Assert.Contains("standby list dibersihkan.", j.Catatan());
+            // Baris standby datang sesudah baris RAM.
+            Xunit.Assert.True(j.Tunggu(() => j.Catatan().Contains("standby list dibersihkan."), 10));
             Xunit.Assert.True(j.Tunggu(() => !(bool)j.Medan("lepasBerjalan")));
             int sebelum = j.Catatan().Split('\n').Length;
             j.Panggil("CekLepasRam", 95);
