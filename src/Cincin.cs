@@ -120,21 +120,22 @@ internal class Cincin : System.Windows.Forms.Control
         // Garis riwayat di bagian bawah kartu.
         if (Riwayat.Count > 0)
         {
-            // DrawLines needs at least two points, so a single sample is duplicated. This adds the
-            // copy to Riwayat itself during paint.
-            if (Riwayat.Count == 1) Riwayat.Add(Riwayat[0]);
+            // DrawLines needs at least two points, so a single sample is duplicated in a copy;
+            // Riwayat itself is left as it is.
+            System.Collections.Generic.List<double> sampel = new System.Collections.Generic.List<double>(Riwayat);
+            if (sampel.Count == 1) sampel.Add(sampel[0]);
             int rKiri = 18;
             int rKanan = Width - 18;
             int rAtas = Height - 44;
             int rBawah = Height - 14;
             float skala = 100F;
-            System.Drawing.PointF[] titik = new System.Drawing.PointF[Riwayat.Count];
-            for (int i = 0; i < Riwayat.Count; i++)
+            System.Drawing.PointF[] titik = new System.Drawing.PointF[sampel.Count];
+            for (int i = 0; i < sampel.Count; i++)
             {
-                float px = rKiri + (rKanan - rKiri) * (Riwayat.Count == 1 ? 1F : (float)i / (Riwayat.Count - 1));
+                float px = rKiri + (rKanan - rKiri) * (sampel.Count == 1 ? 1F : (float)i / (sampel.Count - 1));
                 // The history band is 30 pixels high, from Height - 44 to Height - 14. A value of
                 // 100 maps to the top and 0 to the bottom; for example, 50 lands at Height - 29.
-                float py = rBawah - (float)(Riwayat[i] / skala) * (rBawah - rAtas);
+                float py = rBawah - (float)(sampel[i] / skala) * (rBawah - rAtas);
                 titik[i] = new System.Drawing.PointF(px, py);
             }
             // The polygon closes down to the bottom-right and bottom-left corners, so the

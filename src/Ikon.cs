@@ -68,7 +68,7 @@ internal static class Ikon
                 // x-axis, so starting at 160 and sweeping 220 leaves the gap at the bottom.
                 g.DrawArc(pena, x, y + t / 6, w, w, 160, 220);
                 g.DrawLine(pena, x + w / 2, y + t * 3 / 5, x + w * 3 / 4, y + t / 3);
-                g.FillEllipse(new System.Drawing.SolidBrush(c), x + w / 2 - 2, y + t * 3 / 5 - 2, 4, 4);
+                using (System.Drawing.SolidBrush kuas = new System.Drawing.SolidBrush(c)) g.FillEllipse(kuas, x + w / 2 - 2, y + t * 3 / 5 - 2, 4, 4);
             }
             else if (jenis == "pulse")
             {
@@ -85,7 +85,7 @@ internal static class Ikon
             else if (jenis == "target")
             {
                 g.DrawEllipse(pena, x + w / 8, y + t / 8, w - w / 4, t - t / 4);
-                g.FillEllipse(new System.Drawing.SolidBrush(c), x + w / 2 - 2, y + t / 2 - 2, 4, 4);
+                using (System.Drawing.SolidBrush kuas = new System.Drawing.SolidBrush(c)) g.FillEllipse(kuas, x + w / 2 - 2, y + t / 2 - 2, 4, 4);
                 g.DrawLine(pena, x + w / 2, y, x + w / 2, y + t / 8);
                 g.DrawLine(pena, x + w / 2, y + t - t / 8, x + w / 2, y + t);
                 g.DrawLine(pena, x, y + t / 2, x + w / 8, y + t / 2);
@@ -145,7 +145,7 @@ internal static class Ikon
                 // circle inside r.
                 g.DrawEllipse(pena, x, y, w - 1, t - 1);
                 g.DrawLine(pena, x + w / 2, y + t / 3, x + w / 2, y + t * 2 / 3);
-                g.FillEllipse(new System.Drawing.SolidBrush(c), x + w / 2 - 1, y + t / 5, 3, 3);
+                using (System.Drawing.SolidBrush kuas = new System.Drawing.SolidBrush(c)) g.FillEllipse(kuas, x + w / 2 - 1, y + t / 5, 3, 3);
             }
         }
     }

@@ -191,13 +191,15 @@ internal partial class Jendela : Form
     /// </summary>
     private string Ambil(string argumen) {
         try {
-            Process p = Process.Start(InfoMesin(argumen));
-            string keluaran = p.StandardOutput.ReadToEnd();
-            p.StandardError.ReadToEnd();
-            // Waits at most 20 seconds for the exit. The output is returned whether or not the
-            // process has exited.
-            p.WaitForExit(20000);
-            return keluaran ?? "";
+            using (Process p = Process.Start(InfoMesin(argumen))) {
+                // stderr drains in the background, so a full pipe cannot stall the script.
+                p.BeginErrorReadLine();
+                string keluaran = p.StandardOutput.ReadToEnd();
+                // Waits at most 20 seconds for the exit. The output is returned whether or not the
+                // process has exited.
+                p.WaitForExit(20000);
+                return keluaran ?? "";
+            }
         } catch {
             return "";
         }
@@ -249,17 +251,23 @@ internal partial class Jendela : Form
             };
         }
         p.Exited += (s, e) => {
-            anak.Remove(p);
+            lock (anak) anak.Remove(p);
+            // Waits for the last output lines, so selesai is posted after them.
+            p.WaitForExit();
+            p.Dispose();
             if (selesai != null) {
                 BeginInvoke(selesai);
             }
         };
-        p.Start();
-        // Tracked so OnFormClosing can kill every child that is still running.
-        anak.Add(p);
-        if (baris != null) {
-            p.BeginOutputReadLine();
-            p.BeginErrorReadLine();
+        // Tracked so OnFormClosing can kill every child that is still running. The lock holds an
+        // early Exited back until the entry is added and the reading has begun.
+        lock (anak) {
+            p.Start();
+            anak.Add(p);
+            if (baris != null) {
+                p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
+            }
         }
     }
 
@@ -628,8 +636,11 @@ internal partial class Jendela : Form
             BeginInvoke(new Action(() => BarisFps(e.Data)));
         };
         p.Exited += (s, e) => {
+            p.WaitForExit();
             BeginInvoke(new Action(() => {
                 // Reset on the UI thread, so a new measurement can start once the script exits.
+                lock (anak) anak.Remove(p);
+                p.Dispose();
                 fpsProc = null;
                 btnUkur.Enabled = true;
                 btnBerhenti.Enabled = false;
@@ -765,15 +776,17 @@ internal partial class Jendela : Form
             // Same save-before-kill order as HentikanFps.
             Ambil("-SimpanLive");
         }
-        // Iterates over a copy because Exited handlers remove entries from anak while processes
-        // are being killed.
-        foreach (Process p in anak.ToArray()) {
-            try {
-                MatikanPohon(p.Id);
-            } catch {
+        // Exited handlers remove entries from anak under the same lock, so they wait until every
+        // process here has been told to end.
+        lock (anak) {
+            foreach (Process p in anak.ToArray()) {
+                try {
+                    MatikanPohon(p.Id);
+                } catch {
+                }
             }
+            anak.Clear();
         }
-        anak.Clear();
         fpsProc = null;
         base.OnFormClosing(e);
     }

@@ -525,8 +525,8 @@ partial class Jendela : Form {
     string NamaDilindungi() {
         // The result is empty when no process is named, and otherwise starts with a space so it
         // can be appended to an argument string. For example, "game.exe" becomes " -Lindungi
-        // game.exe".
+        // "game.exe"".
         string nm = cbProses != null && cbProses.Text != null ? cbProses.Text.Trim() : "";
-        return nm.Length == 0 ? "" : " -Lindungi " + nm;
+        return nm.Length == 0 ? "" : " -Lindungi " + Berkutip(nm);
     }
 }

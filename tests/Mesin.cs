@@ -83,9 +83,10 @@ internal sealed class Mesin : System.IDisposable
         return p;
     }
 
+    // Menunggu proses benar-benar berhenti, agar uji berikutnya tidak lagi melihatnya.
     public static void Hentikan(string nama)
     {
-        foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcessesByName(nama)) { try { p.Kill(); } catch (System.Exception) { } }
+        foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcessesByName(nama)) { try { p.Kill(); p.WaitForExit(5000); } catch (System.Exception) { } }
     }
 
     public void Dispose()

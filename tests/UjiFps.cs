@@ -26,11 +26,14 @@ public class UjiFps
                 object grafik = j.Medan("grafik");
                 Xunit.Assert.True(j.Tunggu(() => AngkaFps(j) > 30 && ((System.Collections.Generic.List<double>)grafik.GetType().GetField("Sampel").GetValue(grafik)).Count >= 2));
                 Xunit.Assert.Contains("sampel · gamesaya.exe · ", j.Teks("lblFpsRinci"));
+                object ukur = j.Medan("fpsProc");
                 j.Baca(() => { ((System.Windows.Forms.Button)j.Medan("btnBerhenti")).PerformClick(); return 0; });
                 Xunit.Assert.True(j.Tunggu(() => j.Catatan().Contains("rekaman disimpan: ")));
                 Xunit.Assert.Contains("| gamesaya.exe | ", System.IO.File.ReadAllText(System.IO.Path.Combine(JendelaUji.DirData, "riwayat.txt")));
                 Xunit.Assert.Single(System.IO.Directory.GetFiles(System.IO.Path.Combine(JendelaUji.DirData, "rekaman"), "gamesaya-*.csv"));
                 Xunit.Assert.True(j.Tunggu(() => j.Medan("fpsProc") == null));
+                // Pengukuran yang selesai tidak lagi didaftar untuk dimatikan saat jendela ditutup.
+                Xunit.Assert.DoesNotContain(ukur, (System.Collections.Generic.List<System.Diagnostics.Process>)j.Medan("anak"));
                 System.Threading.Thread.Sleep(500);
                 Xunit.Assert.True(j.Baca(() => ((System.Windows.Forms.Control)j.Medan("panelRiwayat")).Visible));
             }
