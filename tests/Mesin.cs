@@ -83,10 +83,11 @@ internal sealed class Mesin : System.IDisposable
         return p;
     }
 
-    // Menunggu proses benar-benar berhenti, agar uji berikutnya tidak lagi melihatnya.
     public static void Hentikan(string nama)
     {
-        foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcessesByName(nama)) { try { p.Kill(); p.WaitForExit(5000); } catch (System.Exception) { } }
+        foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcessesByName(nama)) { try { p.Kill(); } catch (System.Exception) { } }
+        // Yatim yang dimatikan masih terdaftar sampai dituai; uji berikutnya tidak boleh melihatnya.
+        for (int i = 0; i < 50 && System.Diagnostics.Process.GetProcessesByName(nama).Length > 0; i++) System.Threading.Thread.Sleep(100);
     }
 
     public void Dispose()
