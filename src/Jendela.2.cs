@@ -636,10 +636,11 @@ internal partial class Jendela : Form
             BeginInvoke(new Action(() => BarisFps(e.Data)));
         };
         p.Exited += (s, e) => {
+            // As in Jalankan: the lock waits for the start, then the last output lines are read.
+            lock (anak) anak.Remove(p);
             p.WaitForExit();
             BeginInvoke(new Action(() => {
                 // Reset on the UI thread, so a new measurement can start once the script exits.
-                lock (anak) anak.Remove(p);
                 p.Dispose();
                 fpsProc = null;
                 btnUkur.Enabled = true;
@@ -648,10 +649,12 @@ internal partial class Jendela : Form
                 if (!panelRiwayat.Visible) TampilkanRiwayat(1);
             }));
         };
-        p.Start();
-        anak.Add(p);
-        p.BeginOutputReadLine();
-        p.BeginErrorReadLine();
+        lock (anak) {
+            p.Start();
+            anak.Add(p);
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+        }
         return p;
     }
 
