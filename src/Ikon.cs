@@ -31,12 +31,12 @@ internal static class Ikon
                 {
                     // Three pins on each side sit at the quarter points of the body and run from
                     // its edge out to the edge of r.
-                    int tengah = kotak.X + kotak.Width * i / 4;
-                    int tengah2 = kotak.Y + kotak.Height * i / 4;
-                    g.DrawLine(pena, tengah, y, tengah, kotak.Y);
-                    g.DrawLine(pena, tengah, kotak.Bottom, tengah, y + t);
-                    g.DrawLine(pena, x, tengah2, kotak.X, tengah2);
-                    g.DrawLine(pena, kotak.Right, tengah2, x + w, tengah2);
+                    int tengahX = kotak.X + kotak.Width * i / 4;
+                    int tengahY = kotak.Y + kotak.Height * i / 4;
+                    g.DrawLine(pena, tengahX, y, tengahX, kotak.Y);
+                    g.DrawLine(pena, tengahX, kotak.Bottom, tengahX, y + t);
+                    g.DrawLine(pena, x, tengahY, kotak.X, tengahY);
+                    g.DrawLine(pena, kotak.Right, tengahY, x + w, tengahY);
                 }
             }
             else if (jenis == "ram")
