@@ -43,7 +43,7 @@ internal class IsianProses : System.Windows.Forms.Panel
         };
     }
 
-    public string Text
+    public new string Text
     {
         get { return Isi.Text; }
         // Null is stored as an empty string.
@@ -84,8 +84,8 @@ internal class IsianProses : System.Windows.Forms.Panel
         using (System.Drawing.Pen pena = new System.Drawing.Pen(Gaya.Garis, 1F)) g.DrawRectangle(pena, 0, 0, this.Width - 1, this.Height - 1);
         // The chevron is centred 20 pixels in from the right edge and halfway down the panel.
         int x = this.Width - 20;
-        int x2 = this.Height / 2;
-        using (System.Drawing.Pen pena = new System.Drawing.Pen(Gaya.Redup, 1.6F)) { g.DrawLine(pena, x - 4, x2 - 2, x, x2 + 2); g.DrawLine(pena, x, x2 + 2, x + 4, x2 - 2); }
+        int y = this.Height / 2;
+        using (System.Drawing.Pen pena = new System.Drawing.Pen(Gaya.Redup, 1.6F)) { g.DrawLine(pena, x - 4, y - 2, x, y + 2); g.DrawLine(pena, x, y + 2, x + 4, y - 2); }
     }
 
     protected override void OnMouseDown(System.Windows.Forms.MouseEventArgs ev)
