@@ -800,15 +800,13 @@ internal partial class Jendela : Form
             List<string> nama = new List<string>();
             foreach (Process p in semua) {
                 try {
-                    try {
-                        // ProcessName lacks the extension, so ".exe" is added. Duplicate names
-                        // from multiple instances are listed once.
-                        string exe = p.ProcessName + ".exe";
-                        if (!nama.Contains(exe)) {
-                            nama.Add(exe);
-                        }
-                    } catch {
+                    // ProcessName lacks the extension, so ".exe" is added. Duplicate names
+                    // from multiple instances are listed once.
+                    string exe = p.ProcessName + ".exe";
+                    if (!nama.Contains(exe)) {
+                        nama.Add(exe);
                     }
+                } catch {
                 } finally {
                     // Each Process object is disposed whether or not reading its name failed.
                     p.Dispose();
