@@ -512,12 +512,8 @@ internal partial class Jendela : Form
         if (!cbTanpaTutup.Checked) {
             string daftar = Ambil("-DaftarParkir" + (cbDiscord.Checked ? " -Keep Discord" : ""));
             List<string> grup = new List<string>();
-            int jumlah = 0;
             foreach (string mentah in daftar.Split('\n')) {
                 string baris = mentah.Trim();
-                if (baris.StartsWith("jumlah=")) {
-                    int.TryParse(baris.Substring(7), out jumlah);
-                }
                 if (baris.StartsWith("grup=")) {
                     // Expected format is name|count|MB. Lines with fewer than three fields are
                     // skipped.
